@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BELMEVELCrystalLibrary.Classes;
 using BELMEVELCrystalGuiClient.Classes;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -14,12 +13,10 @@ using DraviRen.Classes.ReportDesigner;
 using System.ServiceModel.Channels;
 using System.Xml;
 using DraviRen.Classes.Scheduler;
-using SRSClient;
 
 
 using System.IO.Compression;
 using System.Linq;
-using DraviRen.Classes.Operation_Setup;
 
 
 

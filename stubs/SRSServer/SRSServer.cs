@@ -1,0 +1,538 @@
+// Stand-in for the SRS Server, which can't be had: hosts the project's own IServerSideSOAP over
+// net.tcp and keeps every queue in memory for as long as it runs. Rendering is its one shortcut:
+// a rendered report or document is plain UTF-8 text listing the template and the data it was given.
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net.Sockets;
+using System.ServiceModel;
+using System.Text;
+using System.Threading;
+using System.Xml.Linq;
+using BELMEVELCrystalGuiClient.Classes;
+using DraviRen.Classes;
+using DraviRen.Classes.Database;
+using DraviRen.Classes.PurgeManager;
+using DraviRen.Classes.ReportDesigner;
+using DraviRen.Classes.Scheduler;
+using ValvaRex;
+
+namespace SRSServer
+{
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, IncludeExceptionDetailInFaults = true)]
+    public class SRSServerStandIn : IServerSideSOAP
+    {
+        public static string Companies = ConfigurationManager.AppSettings["Companies"] ?? string.Empty;
+        public static string PrintFolder = Folder("PrintFolder");
+        public static string TemplateFolder = Folder("TemplateFolder");
+
+        private static readonly Dictionary<int, string> StatusTable = new Dictionary<int, string>
+        {
+            { 0, "Queued" }, { 1, "Processing" }, { 2, "Completed" }, { 3, "Failed" }, { 4, "Archived" }
+        };
+
+        /// <summary>
+        /// One queued report, document or scheduled report: its row as the client sees it (Row is
+        /// dynamic, so the report and document queues share the code below) and what the row leaves out.
+        /// </summary>
+        private class Item
+        {
+            public string Key;
+            public string Compid;
+            public dynamic Row;
+            public List<ClientParameterField> Parameters = new List<ClientParameterField>();
+            public XElement Request;
+            public byte[] Input, Completed, Exported;
+        }
+
+        private readonly List<Item> reports = new List<Item>();
+        private readonly List<Item> documents = new List<Item>();
+        private readonly List<Item> scheduled = new List<Item>();
+        private readonly List<SRSReportSchedule> schedules = new List<SRSReportSchedule>();
+        private readonly Dictionary<string, string[]> preferences = new Dictionary<string, string[]>();
+
+        public static void Main(string[] args)
+        {
+            ServiceHost host = Start(args.Length > 0 ? args[0] : "localhost:8090");
+            Console.WriteLine("SRS Server stand-in listening on " + host.Description.Endpoints[0].Address);
+            Thread.Sleep(Timeout.Infinite);
+        }
+
+        public static ServiceHost Start(string address)
+        {
+            NetTcpBinding binding = new NetTcpBinding(SecurityMode.None)
+            {
+                MaxReceivedMessageSize = int.MaxValue,
+                MaxBufferSize = int.MaxValue,
+                MaxBufferPoolSize = int.MaxValue,
+                MaxConnections = 10000000,
+                ListenBacklog = 10000000,
+                ReceiveTimeout = TimeSpan.FromHours(4),
+                SendTimeout = TimeSpan.FromHours(4),
+            };
+            binding.ReaderQuotas.MaxDepth = 10000;
+            binding.ReaderQuotas.MaxArrayLength = int.MaxValue;
+            binding.ReaderQuotas.MaxBytesPerRead = int.MaxValue;
+            binding.ReaderQuotas.MaxNameTableCharCount = int.MaxValue;
+            binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
+            ServiceHost host = new ServiceHost(new SRSServerStandIn());
+            host.AddServiceEndpoint(typeof(IServerSideSOAP), binding, "net.tcp://" + address.TrimEnd('/') + "/SRS/SOAP");
+            host.Open();
+            return host;
+        }
+
+        #region Helpers
+
+        private static string Folder(string setting)
+        {
+            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings[setting] ?? string.Empty);
+        }
+
+        private static string Try(Func<string> answer)
+        {
+            try
+            {
+                return answer();
+            }
+            catch (Exception ex)
+            {
+                return "ERROR: " + ex.Message;
+            }
+        }
+
+        private static string FileName(string path)
+        {
+            return path.Substring(path.LastIndexOfAny(new[] { '\\', '/' }) + 1);
+        }
+
+        private static byte[] Render(string template, IEnumerable<string> data)
+        {
+            return Encoding.UTF8.GetBytes(template + "\n" + string.Join("\n", data) + "\n");
+        }
+
+        private static void SetStatus(dynamic row, int status)
+        {
+            if (!StatusTable.ContainsKey(status)) throw new Exception("Unknown status code " + status);
+            row.Status = status;
+            row.StatusDescription = StatusTable[status];
+        }
+
+        private static bool Owned(Item item, string operatorCode, string companyId)
+        {
+            return item.Compid == companyId && item.Row.OperatorCode == operatorCode;
+        }
+
+        private static Item Find(List<Item> items, string key, string companyId)
+        {
+            Item item = items.FirstOrDefault(i => i.Key == key && i.Compid == companyId);
+            if (item == null) throw new FaultException("Unknown GUID " + key);
+            return item;
+        }
+
+        private static IEnumerable<Item> Matching(List<Item> items, string operatorCode, string companyId, Dictionary<string, string> filters)
+        {
+            List<Item> rows = items.Where(i => Owned(i, operatorCode, companyId)).ToList();
+            foreach (KeyValuePair<string, string> filter in filters ?? new Dictionary<string, string>())
+            {
+                if (rows.Count == 0) break;
+                var column = ((object)rows[0].Row).GetType().GetProperty(filter.Key);
+                if (column == null) throw new Exception("Unknown column " + filter.Key);
+                rows = rows.Where(i => Convert.ToString(column.GetValue(i.Row)) == filter.Value).ToList();
+            }
+            return rows;
+        }
+
+        private static string Inbox(List<Item> items, string operatorCode, string companyId, string tag, params string[] columns)
+        {
+            return string.Concat(items.Where(i => Owned(i, operatorCode, companyId) && i.Row.Status == 2 && i.Row.Viewed == 0)
+                .Select(i => new XElement(tag, columns.Select(c => new XElement(c, ((object)i.Row).GetType().GetProperty(c).GetValue(i.Row))))
+                .ToString(SaveOptions.DisableFormatting)));
+        }
+
+        private static string Reprioritize(List<Item> items, string companyId, string guid, int priority)
+        {
+            return Try(() =>
+            {
+                Find(items, guid, companyId).Row.Priority = priority;
+                return "1 row updated";
+            });
+        }
+
+        private static string Reset(List<Item> items, string companyId, List<string> guids, int status)
+        {
+            return Try(() =>
+            {
+                List<Item> found = guids.Select(g => Find(items, g, companyId)).ToList();
+                found.ForEach(i => SetStatus(i.Row, status));
+                return found.Count + " rows updated";
+            });
+        }
+
+        private static string Delete(List<Item> items, string companyId, List<string> guids)
+        {
+            return Try(() =>
+            {
+                List<Item> found = guids.Select(g => Find(items, g, companyId)).ToList();
+                return items.RemoveAll(found.Contains) + " rows deleted";
+            });
+        }
+
+        private static SRSPurgeManager PurgeData(List<Item> items, string companyId)
+        {
+            return new SRSPurgeManager
+            {
+                Operators = items.Where(i => i.Compid == companyId).Select(i => (string)i.Row.OperatorCode).Distinct().ToList(),
+                ReportStatus = new Dictionary<int, string>(StatusTable)
+            };
+        }
+
+        private static SRSPurgeManager Purge(List<Item> items, string companyId, SRSPurgeManager purge)
+        {
+            if (!purge.PurgBydate && !purge.PurgByOperator && !purge.PurgByStatus)
+            {
+                purge.ErrorMessage = "No purge filter is set, nothing was deleted";
+                return purge;
+            }
+            purge.RowsDeleted = items.RemoveAll(i => i.Compid == companyId
+                && (!purge.PurgBydate || (i.Row.RequestDate >= purge.FromDate && i.Row.RequestDate <= purge.ToDate))
+                && (!purge.PurgByOperator || purge.Operators.Contains((string)i.Row.OperatorCode))
+                && (!purge.PurgByStatus || purge.StatusCodesToDelete.Contains((int)i.Row.Status)));
+            return purge;
+        }
+
+        private void Process(List<Item> queued)
+        {
+            foreach (Item item in queued)
+            {
+                SRSReportQueueQuery row = item.Row;
+                string[] data = item.Parameters.Select(p => p.Name + " = " + p.Value).ToArray();
+                item.Completed = Render(row.ReportName, data);
+                if (row.ExportRequired == 1) item.Exported = Render(row.ReportName + row.ExportExt, data);
+                row.CompletedDate = DateTime.Now;
+                SetStatus(row, 2);
+            }
+        }
+
+        #endregion
+
+        #region Reports, companies and preferences
+
+        public string GetVersion(string Parameter1, string Parameter2)
+        {
+            return typeof(IServerSideSOAP).Assembly.GetName().Version + "-" + Environment.MachineName;
+        }
+
+        public string LoadAllCompanies()
+        {
+            return new XElement("Companies", Companies.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(c => new XElement("Company", c.Trim()))).ToString(SaveOptions.DisableFormatting);
+        }
+
+        public string AddSRSReportToQueue(string Parameter1, string Parameter2, ClientParameterValueList Parameter3)
+        {
+            return Try(() =>
+            {
+                XElement request = XElement.Parse(Parameter1);
+                string name = (string)request.Element("ReportName");
+                if (string.IsNullOrEmpty(name)) throw new Exception("The request names no report");
+                string exportExt = (string)request.Element("ExportExt");
+                SRSReportQueueQuery row = new SRSReportQueueQuery
+                {
+                    ReportGuid = Guid.NewGuid().ToString(),
+                    ReportName = name,
+                    Priority = (int?)request.Element("Priority") ?? 0,
+                    RequestDate = DateTime.Now,
+                    ExportRequired = string.IsNullOrEmpty(exportExt) ? 0 : 1,
+                    ExportExt = exportExt,
+                    OperatorCode = (string)request.Element("OperatorCode"),
+                    OperatorNetCode = (string)request.Element("OperatorNetCode")
+                };
+                SetStatus(row, 0);
+                reports.Add(new Item { Key = row.ReportGuid, Compid = (string)request.Element("CompanyId"), Row = row, Parameters = Parameter3?.Values ?? new List<ClientParameterField>() });
+                return row.ReportGuid;
+            });
+        }
+
+        public void ProcessReportsAllCompanies()
+        {
+            Process(reports.Where(i => i.Row.Status == 0).ToList());
+        }
+
+        public void RestartReports()
+        {
+            List<Item> left = reports.Where(i => i.Row.Status == 1).ToList();
+            left.ForEach(i => SetStatus(i.Row, 0));
+            Process(left);
+        }
+
+        public ClientParameterContainer CheckReportCrystalParameters(string OperatorCode, string OperatorNetCode, string CompanyId, string XmlCrystalParameters, string ReportName, string dbName, string schemaName)
+        {
+            return new ClientParameterContainer
+            {
+                Fields = XElement.Parse(XmlCrystalParameters).Elements("Parameter")
+                    .Select(p => new ClientParameterField { Name = (string)p.Attribute("Name"), Value = p.Value }).ToList()
+            };
+        }
+
+        public ParameterQueryResultList GetParameterQueryResults(string OperatorCode, ClientParameterField clientParameter)
+        {
+            return new ParameterQueryResultList
+            {
+                Results = reports.SelectMany(i => i.Parameters).Where(p => p.Name == clientParameter.Name).Select(p => p.Value).Distinct().ToList()
+            };
+        }
+
+        public SRSReportQueueQueryObject QueryReportQueue(string OperatorCode, string CompanyId, Dictionary<string, string> Filters)
+        {
+            SRSReportQueueQueryObject result = new SRSReportQueueQueryObject();
+            try
+            {
+                result.ReportQueueQueryList = Matching(reports, OperatorCode, CompanyId, Filters).Select(i => (SRSReportQueueQuery)i.Row).ToList();
+            }
+            catch (Exception ex)
+            {
+                result.ErrorMessage = ex.Message;
+            }
+            return result;
+        }
+
+        public string QueryReportInbox(string Operator, string OperatorNetCode, string CompId)
+        {
+            return Inbox(reports, Operator, CompId, "Report", "ReportGuid", "ReportName", "CompletedDate");
+        }
+
+        public byte[] QueryCompletedReport(string ReportGuid, string CompanyId)
+        {
+            Item item = Find(reports, ReportGuid, CompanyId);
+            if (item.Completed == null) throw new FaultException("The report " + ReportGuid + " is not completed");
+            item.Row.Viewed = 1;
+            return item.Completed;
+        }
+
+        public byte[] QueryExportedReport(string ReportGuid, string CompanyId)
+        {
+            Item item = Find(reports, ReportGuid, CompanyId);
+            if (item.Exported == null) throw new FaultException("The report " + ReportGuid + " has no export");
+            return item.Exported;
+        }
+
+        public string UpdateReportPriority(string OperatorCode, string CompanyId, string ReportGUID, int Priority)
+        {
+            return Reprioritize(reports, CompanyId, ReportGUID, Priority);
+        }
+
+        public string ResetReportStatus(string OperatorCode, string CompanyId, List<string> GUIDList, int NewStatus)
+        {
+            return Reset(reports, CompanyId, GUIDList, NewStatus);
+        }
+
+        public string DeleteItemsFromQueue(string OperatorCode, string CompId, List<string> GuidList)
+        {
+            return Delete(reports, CompId, GuidList);
+        }
+
+        public SRSPurgeManager GetPurgeManagerData(string Operator, string OperatorNetCode, string CompId)
+        {
+            return PurgeData(reports, CompId);
+        }
+
+        public SRSPurgeManager PurgeReportQueue(string Operator, string OperatorNetCode, string CompId, SRSPurgeManager srspurgemanager)
+        {
+            return Purge(reports, CompId, srspurgemanager);
+        }
+
+        private string[] Preferences(string operatorCode, string companyId)
+        {
+            string key = operatorCode + "|" + companyId;
+            if (!preferences.ContainsKey(key)) preferences[key] = new[] { string.Empty, string.Empty };
+            return preferences[key];
+        }
+
+        public string QueryOperatorPreference(string OperatorCode, string OperatorNetCode, string CompId)
+        {
+            string[] stored = Preferences(OperatorCode, CompId);
+            return "<Preferences><Reports>" + stored[0] + "</Reports><Documents>" + stored[1] + "</Documents></Preferences>";
+        }
+
+        public string UpdateOperatorPreference(string OperatorCode, string OperatorNetCode, string CompId, string Preferences)
+        {
+            this.Preferences(OperatorCode, CompId)[0] = Preferences;
+            return "Report preferences updated";
+        }
+
+        public string UpdateOperatorPreferenceDocuments(string OperatorCode, string OperatorNetCode, string CompId, string Preferences)
+        {
+            this.Preferences(OperatorCode, CompId)[1] = Preferences;
+            return "Document preferences updated";
+        }
+
+        public string QueryOperatorActivity(string OperatorCode, string OperatorNetCode, string CompId)
+        {
+            Func<string, List<Item>, XElement> counts = (tag, items) => new XElement(tag, StatusTable.Select(s =>
+                new XElement("Status", new XAttribute("Code", s.Key), new XAttribute("Description", s.Value),
+                    items.Count(i => Owned(i, OperatorCode, CompId) && i.Row.Status == s.Key))));
+            return new XElement("OperatorActivity", counts("Reports", reports), counts("Documents", documents)).ToString(SaveOptions.DisableFormatting);
+        }
+
+        public SRSReportDesignerObject DesignReport(string OperatorCode, string OperatorNetCode, string CompanyId, string XMLIn)
+        {
+            SRSReportDesignerObject result = new SRSReportDesignerObject();
+            try
+            {
+                result.DocumentTemplateName = (string)XElement.Parse(XMLIn).Element("DocumentTemplateName");
+                result.ReportToDesign = File.ReadAllBytes(Path.Combine(TemplateFolder, FileName(result.DocumentTemplateName)));
+            }
+            catch (Exception ex)
+            {
+                result.ErrorMessage = ex.Message;
+            }
+            return result;
+        }
+
+        public List<string> RetrievePrintersOnServer()
+        {
+            return Directory.GetDirectories(PrintFolder).Select(Path.GetFileName).OrderBy(p => p).ToList();
+        }
+
+        public string TestSQLConnection(string SQLServerName, string UserName, string Password, bool IsWindowsAuthentication, string CompanyId)
+        {
+            return Try(() =>
+            {
+                string[] server = SQLServerName.Split(',', ':');
+                using (TcpClient client = new TcpClient())
+                {
+                    client.Connect(server[0], server.Length > 1 ? int.Parse(server[1]) : 1433);
+                }
+                return "Connected to " + SQLServerName;
+            });
+        }
+
+        #endregion
+
+        #region Schedules
+
+        public string AddScheduleReport(string Operator, string CompId, SRSScheduleObject ScheduleObject)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string DeleteReportSchedule(string Operator, string CompId, string EditingEventID)
+        {
+            throw new NotImplementedException();
+        }
+
+        public SRSScheduleObject GetReportSchedule(string Operator, string CompId, string EditingEventID)
+        {
+            throw new NotImplementedException();
+        }
+
+        public List<SRSScheduleQueueQuery> QueryReportScheduleQueue(string OperatorCode, string CompanyId)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void ProcessSchedule(string ScheduleGUID, string CompanyId)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string DeleteSchdeduleStatus(string OperatorCode, string CompanyId, List<string> GuidList)
+        {
+            throw new NotImplementedException();
+        }
+
+        public byte[] QueryScheduledReport(string ReportGuid, string CompanyId, string ExportExt)
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+
+        #region Documents
+
+        public string DocumentOnlinePreview(byte[] Parameter1, string Parameter2, out byte[] Parameter3)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string DocumentOnlinePrint(byte[] Parameter1, string Parameter2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string DocumentBatchPrint(byte[] Parameter1, string Parameter2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string DocumentBatchEmail(byte[] Parameter1, string Parameter2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string DocumentBatchFax(byte[] Parameter1, string Parameter2)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void ProcessDocumentsAllCompanies()
+        {
+            throw new NotImplementedException();
+        }
+
+        public void ProcessDocumentArchiveAllCompanies()
+        {
+            throw new NotImplementedException();
+        }
+
+        public SRSDocumentQueueQueryObject QueryDocumentQueue(string OperatorCode, string CompanyId, int PageNumber, int PageSize, Dictionary<string, string> Filters)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string ResetDocumentStatus(string OperatorCode, string CompanyId, List<string> GUIDList, int NewStatus)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string DeleteDocumentsFromQueue(string OperatorCode, string CompId, List<string> GuidList)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string UpdateDocumentPriority(string OperatorCode, string CompanyId, string DocumentGUID, int Priority)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string UpdateDocumenSent(string OperatorCode, string CompanyId, string DocumentGUID)
+        {
+            throw new NotImplementedException();
+        }
+
+        public SRSCompletedDocument QueryCompletedDocument(string DocumentGUID, string CompanyId)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string QueryDocumentInbox(string Operator, string OperatorNetCode, string CompId)
+        {
+            throw new NotImplementedException();
+        }
+
+        public SRSPurgeManager GetDocumentPurgeManagerData(string Operator, string OperatorNetCode, string CompId)
+        {
+            throw new NotImplementedException();
+        }
+
+        public SRSPurgeManager PurgeDocumentQueue(string Operator, string OperatorNetCode, string CompId, SRSPurgeManager srsPurgeManager)
+        {
+            throw new NotImplementedException();
+        }
+
+        #endregion
+    }
+}
