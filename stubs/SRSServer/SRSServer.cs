@@ -416,37 +416,92 @@ namespace SRSServer
 
         public string AddScheduleReport(string Operator, string CompId, SRSScheduleObject ScheduleObject)
         {
-            throw new NotImplementedException();
+            return Try(() =>
+            {
+                if (ScheduleObject.SRSReportScheduleList == null || ScheduleObject.SRSReportScheduleList.Count == 0) throw new Exception("The schedule has no reports");
+                string scheduleGuid = Guid.NewGuid().ToString();
+                if (!string.IsNullOrEmpty(ScheduleObject.OldScheduleId)) schedules.RemoveAll(s => s.Compid == CompId && s.OperatorCode == Operator && s.ScheduleId == ScheduleObject.OldScheduleId);
+                foreach (SRSReportSchedule row in ScheduleObject.SRSReportScheduleList)
+                {
+                    row.Compid = CompId;
+                    row.OperatorCode = Operator;
+                    row.ScheduleGuid = scheduleGuid;
+                    schedules.Add(row);
+                }
+                return scheduleGuid;
+            });
         }
 
         public string DeleteReportSchedule(string Operator, string CompId, string EditingEventID)
         {
-            throw new NotImplementedException();
+            return Try(() =>
+            {
+                int deleted = schedules.RemoveAll(s => s.Compid == CompId && s.OperatorCode == Operator && s.ScheduleId == EditingEventID);
+                if (deleted == 0) throw new Exception("Unknown schedule " + EditingEventID);
+                return deleted + " rows deleted";
+            });
+        }
+
+        private List<SRSReportSchedule> Schedule(string companyId, Func<SRSReportSchedule, bool> match)
+        {
+            return schedules.Where(s => s.Compid == companyId && match(s)).OrderBy(s => s.ScheduleOrder).ToList();
         }
 
         public SRSScheduleObject GetReportSchedule(string Operator, string CompId, string EditingEventID)
         {
-            throw new NotImplementedException();
-        }
-
-        public List<SRSScheduleQueueQuery> QueryReportScheduleQueue(string OperatorCode, string CompanyId)
-        {
-            throw new NotImplementedException();
+            List<SRSReportSchedule> rows = Schedule(CompId, s => s.OperatorCode == Operator && s.ScheduleId == EditingEventID);
+            return new SRSScheduleObject { SRSReportScheduleList = rows, OldScheduleId = EditingEventID, OldScheduleGUID = rows.Select(s => s.ScheduleGuid).FirstOrDefault() };
         }
 
         public void ProcessSchedule(string ScheduleGUID, string CompanyId)
         {
-            throw new NotImplementedException();
+            List<SRSReportSchedule> rows = Schedule(CompanyId, s => s.ScheduleGuid == ScheduleGUID);
+            if (rows.Count == 0) throw new FaultException("Unknown schedule GUID " + ScheduleGUID);
+            foreach (SRSReportSchedule schedule in rows)
+            {
+                string exportExt = string.IsNullOrEmpty(schedule.ReportOptions) ? null
+                    : (string)XElement.Parse(schedule.ReportOptions).DescendantsAndSelf("ExportExt").FirstOrDefault();
+                string[] data = { schedule.BoXmlIn, schedule.ReportParameters == null ? null : Encoding.UTF8.GetString(schedule.ReportParameters) };
+                SRSScheduleQueueQuery row = new SRSScheduleQueueQuery
+                {
+                    Guid = Guid.NewGuid().ToString(),
+                    ReportGuid = Guid.NewGuid().ToString(),
+                    ScheduleId = schedule.ScheduleId,
+                    ExportExt = exportExt,
+                    ScheduleSubject = schedule.ReportDescription,
+                    CompletedDate = DateTime.Now,
+                    ReportName = schedule.ReportID,
+                    OperatorCode = schedule.OperatorCode,
+                    Compid = CompanyId
+                };
+                SetStatus(row, 2);
+                scheduled.Add(new Item
+                {
+                    Key = row.Guid,
+                    Compid = CompanyId,
+                    Row = row,
+                    Completed = Render(schedule.ReportID, data.Where(d => d != null)),
+                    Exported = string.IsNullOrEmpty(exportExt) ? null : Render(schedule.ReportID + "." + exportExt, data.Where(d => d != null))
+                });
+            }
+        }
+
+        public List<SRSScheduleQueueQuery> QueryReportScheduleQueue(string OperatorCode, string CompanyId)
+        {
+            return scheduled.Where(i => Owned(i, OperatorCode, CompanyId)).Select(i => (SRSScheduleQueueQuery)i.Row).ToList();
         }
 
         public string DeleteSchdeduleStatus(string OperatorCode, string CompanyId, List<string> GuidList)
         {
-            throw new NotImplementedException();
+            return Delete(scheduled, CompanyId, GuidList);
         }
 
         public byte[] QueryScheduledReport(string ReportGuid, string CompanyId, string ExportExt)
         {
-            throw new NotImplementedException();
+            Item item = scheduled.FirstOrDefault(i => i.Compid == CompanyId && i.Row.ReportGuid == ReportGuid);
+            byte[] report = item == null ? null : string.IsNullOrEmpty(ExportExt) ? item.Completed : item.Exported;
+            if (report == null) throw new FaultException("No scheduled report " + ReportGuid + " " + ExportExt);
+            return report;
         }
 
         #endregion
