@@ -508,84 +508,225 @@ namespace SRSServer
 
         #region Documents
 
+        private static List<string> DataFiles(XElement request)
+        {
+            return request.Elements("XmlFile").Concat(request.Descendants("Attachment").Elements("XmlFile")).Select(f => f.Value).ToList();
+        }
+
+        /// <summary>The files of a document's archive by name; each file that the request names must be there.</summary>
+        private static Dictionary<string, byte[]> Unpack(byte[] archive, XElement request)
+        {
+            Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
+            using (ZipArchive zip = new ZipArchive(new MemoryStream(archive), ZipArchiveMode.Read))
+            {
+                foreach (ZipArchiveEntry entry in zip.Entries)
+                {
+                    using (MemoryStream content = new MemoryStream())
+                    {
+                        entry.Open().CopyTo(content);
+                        files[entry.Name] = content.ToArray();
+                    }
+                }
+            }
+            foreach (string name in DataFiles(request).Concat(new[] { (string)request.Element("RPTFile"), (string)request.Element("XsdFile") }))
+            {
+                if (name == null || !files.ContainsKey(name)) throw new Exception("The archive holds no file " + name);
+            }
+            return files;
+        }
+
+        private static byte[] Pack(Dictionary<string, byte[]> files)
+        {
+            MemoryStream archive = new MemoryStream();
+            using (ZipArchive zip = new ZipArchive(archive, ZipArchiveMode.Create))
+            {
+                foreach (KeyValuePair<string, byte[]> file in files)
+                {
+                    using (Stream entry = zip.CreateEntry(file.Key).Open()) entry.Write(file.Value, 0, file.Value.Length);
+                }
+            }
+            return archive.ToArray();
+        }
+
+        private static byte[] RenderDocument(Dictionary<string, byte[]> files, XElement request, string dataFile)
+        {
+            return Render((string)request.Element("RPTFile"), new[] { Encoding.UTF8.GetString(files[dataFile]) });
+        }
+
+        private string PrinterFolder(XElement request)
+        {
+            string printer = (string)request.Element("Printer");
+            if (!RetrievePrintersOnServer().Contains(printer)) throw new Exception("Unknown printer " + printer);
+            return Path.Combine(PrintFolder, printer);
+        }
+
+        private string Enqueue(byte[] archive, string xml, int destination)
+        {
+            return Try(() =>
+            {
+                XElement request = XElement.Parse(xml);
+                Unpack(archive, request);
+                string outFile = (string)request.Element("OutFile");
+                SRSDocumentQueueQuery row = new SRSDocumentQueueQuery
+                {
+                    ReportGuid = Guid.NewGuid().ToString(),
+                    DocType = (string)request.Element("DocType"),
+                    RequestDate = DateTime.Now,
+                    DocDestination = destination,
+                    OperatorCode = (string)request.Element("Operator"),
+                    Compid = (string)request.Element("CompanyId"),
+                    OutFileName = outFile == null ? null : FileName(outFile),
+                    BatchCount = destination == 2 ? request.Descendants("EmailItem").Count() : DataFiles(request).Count,
+                    EmailRequired = destination == 2 ? 1 : 0,
+                    EmailInfo = destination == 2 ? request.Element("OutLook").ToString(SaveOptions.DisableFormatting) : null
+                };
+                SetStatus(row, 0);
+                documents.Add(new Item { Key = row.ReportGuid, Compid = row.Compid, Row = row, Request = request, Input = archive });
+                return row.ReportGuid;
+            });
+        }
+
         public string DocumentOnlinePreview(byte[] Parameter1, string Parameter2, out byte[] Parameter3)
         {
-            throw new NotImplementedException();
+            Parameter3 = null;
+            try
+            {
+                XElement request = XElement.Parse(Parameter2);
+                byte[] output = RenderDocument(Unpack(Parameter1, request), request, (string)request.Element("XmlFile"));
+                bool printReport;
+                Parameter3 = bool.TryParse((string)request.Element("PrintReport"), out printReport) && printReport ? output
+                    : Pack(new Dictionary<string, byte[]> { { (string)request.Element("OutFile"), output } });
+                return string.Empty;
+            }
+            catch (Exception ex)
+            {
+                return "ERROR: " + ex.Message;
+            }
         }
 
         public string DocumentOnlinePrint(byte[] Parameter1, string Parameter2)
         {
-            throw new NotImplementedException();
+            return Try(() =>
+            {
+                XElement request = XElement.Parse(Parameter2);
+                string dataFile = (string)request.Element("XmlFile");
+                byte[] output = RenderDocument(Unpack(Parameter1, request), request, dataFile);
+                string outFile = FileName((string)request.Element("OutFile") ?? Path.ChangeExtension(dataFile, ".pdf"));
+                File.WriteAllBytes(Path.Combine(PrinterFolder(request), outFile), output);
+                return "Printed " + outFile + " on " + (string)request.Element("Printer");
+            });
         }
 
         public string DocumentBatchPrint(byte[] Parameter1, string Parameter2)
         {
-            throw new NotImplementedException();
+            return Enqueue(Parameter1, Parameter2, 1);
         }
 
         public string DocumentBatchEmail(byte[] Parameter1, string Parameter2)
         {
-            throw new NotImplementedException();
+            return Enqueue(Parameter1, Parameter2, 2);
         }
 
         public string DocumentBatchFax(byte[] Parameter1, string Parameter2)
         {
-            throw new NotImplementedException();
+            return Enqueue(Parameter1, Parameter2, 3);
         }
 
         public void ProcessDocumentsAllCompanies()
         {
-            throw new NotImplementedException();
+            foreach (Item item in documents.Where(i => i.Row.Status == 0).ToList())
+            {
+                SRSDocumentQueueQuery row = item.Row;
+                try
+                {
+                    Dictionary<string, byte[]> files = Unpack(item.Input, item.Request);
+                    Dictionary<string, byte[]> outputs = DataFiles(item.Request).ToDictionary(f => Path.ChangeExtension(f, ".pdf"), f => RenderDocument(files, item.Request, f));
+                    if (row.DocDestination == 1)
+                    {
+                        string folder = PrinterFolder(item.Request);
+                        foreach (KeyValuePair<string, byte[]> output in outputs) File.WriteAllBytes(Path.Combine(folder, output.Key), output.Value);
+                        row.Sent = 1;
+                    }
+                    item.Exported = Pack(outputs);
+                    row.OutFileName = row.OutFileName ?? outputs.Keys.First();
+                    row.CompletedDate = DateTime.Now;
+                    SetStatus(row, 2);
+                }
+                catch (Exception)
+                {
+                    SetStatus(row, 3);
+                }
+            }
         }
 
         public void ProcessDocumentArchiveAllCompanies()
         {
-            throw new NotImplementedException();
+            documents.Where(i => i.Row.Status == 2 && i.Row.Sent == 1).ToList().ForEach(i => SetStatus(i.Row, 4));
         }
 
         public SRSDocumentQueueQueryObject QueryDocumentQueue(string OperatorCode, string CompanyId, int PageNumber, int PageSize, Dictionary<string, string> Filters)
         {
-            throw new NotImplementedException();
+            SRSDocumentQueueQueryObject result = new SRSDocumentQueueQueryObject();
+            try
+            {
+                List<SRSDocumentQueueQuery> rows = Matching(documents, OperatorCode, CompanyId, Filters).Select(i => (SRSDocumentQueueQuery)i.Row).OrderBy(r => r.RequestDate).ToList();
+                result.TotalRowCount = rows.Count;
+                result.DocumentQueueQueryList = rows.Skip((PageNumber - 1) * PageSize).Take(PageSize).ToList();
+                result.PageRowCount = result.DocumentQueueQueryList.Count;
+                result.FirstRowNumber = (PageNumber - 1) * PageSize + 1;
+                result.LastRowNumber = result.FirstRowNumber + result.PageRowCount - 1;
+            }
+            catch (Exception ex)
+            {
+                result.ErrorMessage = ex.Message;
+            }
+            return result;
         }
 
         public string ResetDocumentStatus(string OperatorCode, string CompanyId, List<string> GUIDList, int NewStatus)
         {
-            throw new NotImplementedException();
+            return Reset(documents, CompanyId, GUIDList, NewStatus);
         }
 
         public string DeleteDocumentsFromQueue(string OperatorCode, string CompId, List<string> GuidList)
         {
-            throw new NotImplementedException();
+            return Delete(documents, CompId, GuidList);
         }
 
         public string UpdateDocumentPriority(string OperatorCode, string CompanyId, string DocumentGUID, int Priority)
         {
-            throw new NotImplementedException();
+            return Reprioritize(documents, CompanyId, DocumentGUID, Priority);
         }
 
         public string UpdateDocumenSent(string OperatorCode, string CompanyId, string DocumentGUID)
         {
-            throw new NotImplementedException();
+            return Try(() =>
+            {
+                Find(documents, DocumentGUID, CompanyId).Row.Sent = 1;
+                return "1 row updated";
+            });
         }
 
         public SRSCompletedDocument QueryCompletedDocument(string DocumentGUID, string CompanyId)
         {
-            throw new NotImplementedException();
+            Item item = Find(documents, DocumentGUID, CompanyId);
+            item.Row.Viewed = 1;
+            return new SRSCompletedDocument { ReportGuid = DocumentGUID, OutFileName = item.Row.OutFileName, ExportedReport = item.Exported ?? new byte[0] };
         }
 
         public string QueryDocumentInbox(string Operator, string OperatorNetCode, string CompId)
         {
-            throw new NotImplementedException();
+            return "<DocumentInbox>" + Inbox(documents, Operator, CompId, "Document", "ReportGuid", "OutFileName", "CompletedDate") + "</DocumentInbox>";
         }
 
         public SRSPurgeManager GetDocumentPurgeManagerData(string Operator, string OperatorNetCode, string CompId)
         {
-            throw new NotImplementedException();
+            return PurgeData(documents, CompId);
         }
 
         public SRSPurgeManager PurgeDocumentQueue(string Operator, string OperatorNetCode, string CompId, SRSPurgeManager srsPurgeManager)
         {
-            throw new NotImplementedException();
+            return Purge(documents, CompId, srsPurgeManager);
         }
 
         #endregion
