@@ -9,6 +9,7 @@ using System.IO.Compression;
 using System.Linq;
 using System.Net.Sockets;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
 using System.Text;
 using System.Threading;
 using System.Xml.Linq;
@@ -79,7 +80,9 @@ namespace SRSServer
             binding.ReaderQuotas.MaxNameTableCharCount = int.MaxValue;
             binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
             ServiceHost host = new ServiceHost(new SRSServerStandIn());
-            host.AddServiceEndpoint(typeof(IServerSideSOAP), binding, "net.tcp://" + address.TrimEnd('/') + "/SRS/SOAP");
+            CustomBinding gated = new CustomBinding(binding);
+            gated.Elements.Insert(gated.Elements.Count - 1, new AcceptGateBindingElement());
+            host.AddServiceEndpoint(typeof(IServerSideSOAP), gated, "net.tcp://" + address.TrimEnd('/') + "/SRS/SOAP");
             host.Open();
             return host;
         }
