@@ -112,12 +112,12 @@ namespace ValvaRex
         }
 
         /// <summary>
-        /// Non-nullable, so a queue row with no completion date cannot be materialized through this
+        /// Nullable, so a queue row with no completion date can be materialized through this
         /// type.
         /// </summary>
         [DataMember()]
         [Column()]
-        public DateTime CompletedDate
+        public DateTime? CompletedDate
         {
             get;
             set;

@@ -1,9 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
 using System.Linq;
+using System.Reflection;
+using System.Transactions;
 using DraviRen.Classes;
+using DraviRen.Classes.Database;
 using DraviRen.Classes.Scheduler;
+using Mono.Data.Sqlite;
 using Xunit;
 
 namespace ValvaRex.Tests
@@ -38,6 +44,35 @@ namespace ValvaRex.Tests
         {
             srs.ProcessSchedule(AddSchedule(), "C1");
             return srs.QueryReportScheduleQueue(op, "C1");
+        }
+
+        /// <summary>Loads through LINQ to SQL, as the server reads its queues, one row of T's table that has no CompletedDate yet.</summary>
+        private static void LoadPendingRow<T>() where T : class
+        {
+            // Mono's ServiceHost.Open leaves a completed ambient transaction on the fixture's thread, which SqliteConnection.Open reads.
+            using (new TransactionScope(TransactionScopeOption.Suppress))
+            using (SqliteConnection connection = new SqliteConnection("Data Source=:memory:"))
+            {
+                connection.Open();
+                List<PropertyInfo> columns = typeof(T).GetProperties().Where(c => c.IsDefined(typeof(ColumnAttribute), false)).ToList();
+                string table = typeof(T).GetCustomAttribute<TableAttribute>().Name;
+                new SqliteCommand("CREATE TABLE " + table + " (" + string.Join(", ", columns.Select(c => c.Name)) + ")", connection).ExecuteNonQuery();
+                SqliteCommand insert = new SqliteCommand("INSERT INTO " + table + " VALUES (" + string.Join(", ", columns.Select(c => "@" + c.Name)) + ")", connection);
+                foreach (PropertyInfo c in columns)
+                    insert.Parameters.AddWithValue("@" + c.Name, c.Name == "CompletedDate" ? DBNull.Value : c.PropertyType == typeof(string) ? "x" : c.PropertyType == typeof(byte[]) ? new byte[1] : Activator.CreateInstance(c.PropertyType));
+                insert.ExecuteNonQuery();
+                T row = Assert.Single(new DataContext(connection).GetTable<T>().ToList());
+                Assert.Null(typeof(T).GetProperty("CompletedDate").GetValue(row));
+            }
+        }
+
+        [Fact]
+        public void PendingQueueRowsLoadWithNoCompletionDate()
+        {
+            LoadPendingRow<SRSScheduleQueueQuery>();
+            LoadPendingRow<SRSScheduleQueue>();
+            LoadPendingRow<SRSReportQueueQuery>();
+            LoadPendingRow<SRSDocumentQueueQuery>();
         }
 
         [Fact]

@@ -43,12 +43,12 @@ namespace DraviRen.Classes.Database
 
 
         /// <summary>
-        /// Non-nullable DateTime, so a row with a null CompletedDate in the table cannot be loaded
+        /// Nullable DateTime, so a row with a null CompletedDate in the table can be loaded
         /// into this type.
         /// </summary>
         [Column()]
         [DataMember()]
-        public DateTime CompletedDate
+        public DateTime? CompletedDate
         {
             get;
             set;

@@ -37,8 +37,8 @@ namespace DraviRen.Classes.Database
         }
 
         /// <summary>
-        /// RequestDate and CompletedDate are non-nullable, so rows with null dates cannot be read
-        /// through this type.
+        /// RequestDate is non-nullable, so rows with a null RequestDate cannot be read through this
+        /// type; CompletedDate is null until the report completes.
         /// </summary>
         [Column()]
         [DataMember()]
@@ -51,7 +51,7 @@ namespace DraviRen.Classes.Database
 
         [Column()]
         [DataMember()]
-        public DateTime CompletedDate
+        public DateTime? CompletedDate
         {
             get;
             set;

@@ -58,11 +58,11 @@ namespace DraviRen.Classes.Scheduler
         }
 
         /// <summary>
-        /// DateTime is non-nullable, so pending entries with a null completion date fail to load.
+        /// Nullable, so pending entries with a null completion date load too.
         /// </summary>
         [DataMember()]
         [Column()]
-        public DateTime CompletedDate
+        public DateTime? CompletedDate
         {
             get;
             set;
