@@ -53,6 +53,7 @@ namespace ValvaRex
                 
 
                 string Ver = GetVersion(MAHelper.CurrentMachineName, string.Empty);
+                if (Ver.StartsWith("ERROR: ")) throw new System.Exception(Ver);
 
                 //Retrieve The Service Version
                 string[] splitServerVer = Ver.Split('-');
@@ -108,7 +109,10 @@ namespace ValvaRex
 
 
                 //Restart any processing...
+                //(RestartReports opens its own channel factory: keep this one to close below)
+                ChannelFactory<IServerSideSOAP> CompaniesFac = ChannelFac;
                 RestartReports();
+                ChannelFac = CompaniesFac;
 
             }
             catch (System.Exception ex)
@@ -123,7 +127,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
 
@@ -154,7 +158,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
 
@@ -186,7 +190,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
         }
@@ -212,7 +216,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
 
@@ -239,7 +243,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
 
@@ -269,7 +273,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
 			return ReportObject;
@@ -290,7 +294,7 @@ namespace ValvaRex
             }
             catch (System.Exception ex)
             {
-                string reportInboxError = "<ReportInbox><Error>" + ex.Message + "</Error></ReportInbox>";
+                string reportInboxError = "<ReportInbox><Error>" + System.Security.SecurityElement.Escape(ex.Message) + "</Error></ReportInbox>";
                 returnString = reportInboxError;
             }
             finally
@@ -301,7 +305,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
 
@@ -329,7 +333,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return WcfResult;
@@ -355,7 +359,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return srspurgemanager;
@@ -397,7 +401,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
 
@@ -440,7 +444,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
             
         }
@@ -469,7 +473,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -498,7 +502,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -528,7 +532,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -559,7 +563,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -593,7 +597,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -623,7 +627,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -654,7 +658,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnobject;
@@ -684,7 +688,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -714,7 +718,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
 
@@ -741,7 +745,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             
@@ -791,7 +795,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
 
@@ -934,7 +938,6 @@ namespace ValvaRex
                         string TempReportFileName = System.IO.Path.Combine(TempReportDir, smallreport.OutFileName);
                         EnsurePathWithinFolder(TempReportDir, TempReportFileName);
                         File.WriteAllBytes(TempReportFileName, smallreport.ExportedReport);
-                        throw;
                     }
 
                     strDocumentURL = TempReportDir;
@@ -953,7 +956,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return strDocumentURL;
@@ -984,7 +987,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return ReportDesignerObject;
@@ -1025,7 +1028,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -1053,7 +1056,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -1082,7 +1085,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
         }
 
@@ -1109,7 +1112,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
  
 
@@ -1170,7 +1173,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
         }
@@ -1255,7 +1258,7 @@ namespace ValvaRex
                     doc = null;
                     sysprocompress = null;
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -1313,7 +1316,7 @@ namespace ValvaRex
                     doc = null;
                     sysprocompress = null;
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -1376,7 +1379,7 @@ namespace ValvaRex
                     doc = null;
                     sysprocompress = null;
                 }
-                catch { }
+                catch { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -1435,7 +1438,7 @@ namespace ValvaRex
                     sysprocompress = null;
 
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -1490,7 +1493,7 @@ namespace ValvaRex
                     doc = null;
                     sysprocompress = null;
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -1520,7 +1523,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
         }
@@ -1544,7 +1547,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
         }
@@ -1573,7 +1576,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
 
@@ -1605,7 +1608,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -1634,7 +1637,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -1668,7 +1671,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -1701,7 +1704,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -1732,7 +1735,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return returnString;
@@ -1749,7 +1752,7 @@ namespace ValvaRex
             }
             catch (System.Exception ex)
             {
-                string reportInboxError = "<ReportInbox><Error>" + ex.Message + "</Error></ReportInbox>";
+                string reportInboxError = "<ReportInbox><Error>" + System.Security.SecurityElement.Escape(ex.Message) + "</Error></ReportInbox>";
                 returnString = reportInboxError;
             }
             finally
@@ -1760,7 +1763,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
 
@@ -1789,7 +1792,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return WcfResult;
@@ -1816,7 +1819,7 @@ namespace ValvaRex
 
                     if (ChannelFac != null) ChannelFac.Close();
                 }
-                catch (System.Exception) { }
+                catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
 
             return srsPurgeManager;
