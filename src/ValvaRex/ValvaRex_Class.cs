@@ -26,7 +26,7 @@ namespace ValvaRex
     [GuidAttribute("CDD65AFD-38B6-4C76-AD0C-14E918E58F0A")]
     public class ValvaRex_Class
     {
-        private const int GENERAL_MAX = 2147483647;
+        private const int GENERAL_MAX = int.MaxValue;
 
         private ChannelFactory<IServerSideSOAP> ChannelFac = null;       
         private string TempViewFolder = Path.GetTempPath() + @"SRSServerView\";
@@ -871,18 +871,18 @@ namespace ValvaRex
             {
                 if (string.IsNullOrEmpty(MAHelper.ServiceSOAPBaseAddress)) throw new System.Exception("The Service SOAP base address has not be set, try calling the the InitializeService method and try again.");
                
-                Binding binding = new NetTcpBinding();
-                ((NetTcpBinding)(binding)).Security.Mode = SecurityMode.None;
-                ((NetTcpBinding)(binding)).MaxReceivedMessageSize = GENERAL_MAX;
-                ((NetTcpBinding)(binding)).MaxBufferSize = GENERAL_MAX; 
-                ((NetTcpBinding)(binding)).MaxBufferPoolSize = GENERAL_MAX;
-                ((NetTcpBinding)(binding)).MaxConnections = 10000000;
-                ((NetTcpBinding)(binding)).ListenBacklog = 10000000;
-                ((NetTcpBinding)(binding)).ReaderQuotas.MaxDepth = 10000;
-                ((NetTcpBinding)(binding)).ReaderQuotas.MaxArrayLength = GENERAL_MAX;
-                ((NetTcpBinding)(binding)).ReaderQuotas.MaxBytesPerRead = GENERAL_MAX;
-                ((NetTcpBinding)(binding)).ReaderQuotas.MaxNameTableCharCount = GENERAL_MAX;
-                ((NetTcpBinding)(binding)).ReaderQuotas.MaxStringContentLength = GENERAL_MAX;
+                NetTcpBinding binding = new NetTcpBinding();
+                binding.Security.Mode = SecurityMode.None;
+                binding.MaxReceivedMessageSize = GENERAL_MAX;
+                binding.MaxBufferSize = GENERAL_MAX; 
+                binding.MaxBufferPoolSize = GENERAL_MAX;
+                binding.MaxConnections = 10000000;
+                binding.ListenBacklog = 10000000;
+                binding.ReaderQuotas.MaxDepth = 10000;
+                binding.ReaderQuotas.MaxArrayLength = GENERAL_MAX;
+                binding.ReaderQuotas.MaxBytesPerRead = GENERAL_MAX;
+                binding.ReaderQuotas.MaxNameTableCharCount = GENERAL_MAX;
+                binding.ReaderQuotas.MaxStringContentLength = GENERAL_MAX;
 
                 binding.CloseTimeout = System.TimeSpan.FromHours(4);
                 binding.SendTimeout = System.TimeSpan.FromHours(4);
