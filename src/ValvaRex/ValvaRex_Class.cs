@@ -104,8 +104,7 @@ namespace ValvaRex
                
                 iSOAP = InitializeChannel();
 
-                String ret = iSOAP.LoadAllCompanies();
-                returnString = ret;
+                returnString = iSOAP.LoadAllCompanies();
 
 
                 //Restart any processing...
@@ -288,14 +287,11 @@ namespace ValvaRex
             {
                 iSOAP = InitializeChannel();
 
-                String ret = iSOAP.QueryReportInbox(Operator, OperatorNetCode, CompId);
-                string reportInboxXML = "<ReportInbox>" + ret + "</ReportInbox>";
-                returnString = reportInboxXML;
+                returnString = "<ReportInbox>" + iSOAP.QueryReportInbox(Operator, OperatorNetCode, CompId) + "</ReportInbox>";
             }
             catch (System.Exception ex)
             {
-                string reportInboxError = "<ReportInbox><Error>" + System.Security.SecurityElement.Escape(ex.Message) + "</Error></ReportInbox>";
-                returnString = reportInboxError;
+                returnString = "<ReportInbox><Error>" + System.Security.SecurityElement.Escape(ex.Message) + "</Error></ReportInbox>";
             }
             finally
             {
@@ -814,10 +810,9 @@ namespace ValvaRex
                 iSOAP = InitializeChannel();
 
 
-                String ret = iSOAP.GetVersion(Parameter1, Parameter2);
+                returnString = iSOAP.GetVersion(Parameter1, Parameter2);
 
                 ((IClientChannel)iSOAP).Close();
-                returnString = ret;
 
             }
             catch (System.Exception ex)
@@ -1295,10 +1290,7 @@ namespace ValvaRex
 
                 iSOAP = InitializeChannel();
 
-                String ret = iSOAP.DocumentOnlinePrint(sysprocompressfiles, doc.OuterXml);
-
-
-                returnString = ret;
+                returnString = iSOAP.DocumentOnlinePrint(sysprocompressfiles, doc.OuterXml);
 
             }
             catch (System.Exception ex)
@@ -1358,10 +1350,7 @@ namespace ValvaRex
 
                 iSOAP = InitializeChannel();
 
-                String ret = iSOAP.DocumentBatchPrint(sysprocompressfiles, doc.OuterXml);
-
-
-                returnString = ret;
+                returnString = iSOAP.DocumentBatchPrint(sysprocompressfiles, doc.OuterXml);
 
             }
             catch (System.Exception ex)
@@ -1416,11 +1405,7 @@ namespace ValvaRex
 
                 byte[] sysprocompressfiles = sysprocompress.Compress();
                 iSOAP = InitializeChannel();
-                {
-                    String ret = iSOAP.DocumentBatchEmail(sysprocompressfiles, doc.OuterXml);
-
-                    returnString = ret;
-                }
+                returnString = iSOAP.DocumentBatchEmail(sysprocompressfiles, doc.OuterXml);
             }
             catch (System.Exception ex)
             {
@@ -1473,9 +1458,7 @@ namespace ValvaRex
 
                 iSOAP = InitializeChannel();
 
-                String ret = iSOAP.DocumentBatchFax(sysprocompressfiles, doc.OuterXml);
-
-                returnString = ret;
+                returnString = iSOAP.DocumentBatchFax(sysprocompressfiles, doc.OuterXml);
 
             }
             catch (System.Exception ex)
@@ -1752,8 +1735,7 @@ namespace ValvaRex
             }
             catch (System.Exception ex)
             {
-                string reportInboxError = "<ReportInbox><Error>" + System.Security.SecurityElement.Escape(ex.Message) + "</Error></ReportInbox>";
-                returnString = reportInboxError;
+                returnString = "<ReportInbox><Error>" + System.Security.SecurityElement.Escape(ex.Message) + "</Error></ReportInbox>";
             }
             finally
             {
