@@ -83,7 +83,7 @@ namespace ValvaRex
                 return "Service Initialized on: " + MAHelper.ServiceSOAPBaseAddress;
 
             }
-            catch (System.Exception ex12)
+            catch (System.Exception ex)
             {
 
 
@@ -916,8 +916,8 @@ namespace ValvaRex
             {
                
                 iSOAP = InitializeChannel();
-                SRSCompletedDocument smallreport = iSOAP.QueryCompletedDocument(DocumentGuid, CompanyId);
-                if (smallreport.ExportedReport.Length > 0)
+                SRSCompletedDocument completedDocument = iSOAP.QueryCompletedDocument(DocumentGuid, CompanyId);
+                if (completedDocument.ExportedReport.Length > 0)
                 {
                     if (!Directory.Exists(TempDocViewFolder)) Directory.CreateDirectory(TempDocViewFolder);
                     string TempReportDir = TempDocViewFolder + Guid.NewGuid() + @"\";
@@ -926,13 +926,13 @@ namespace ValvaRex
                     try
                     {
                         BELMEVELInstanceLibrary.BELMEVELCompression belmevelCompression = new BELMEVELInstanceLibrary.BELMEVELCompression();
-                        belmevelCompression.Decompress(smallreport.ExportedReport, TempReportDir);
+                        belmevelCompression.Decompress(completedDocument.ExportedReport, TempReportDir);
                     }
                     catch (System.Exception)
                     {
-                        string TempReportFileName = System.IO.Path.Combine(TempReportDir, smallreport.OutFileName);
+                        string TempReportFileName = System.IO.Path.Combine(TempReportDir, completedDocument.OutFileName);
                         EnsurePathWithinFolder(TempReportDir, TempReportFileName);
-                        File.WriteAllBytes(TempReportFileName, smallreport.ExportedReport);
+                        File.WriteAllBytes(TempReportFileName, completedDocument.ExportedReport);
                     }
 
                     strDocumentURL = TempReportDir;
@@ -1183,7 +1183,7 @@ namespace ValvaRex
             IServerSideSOAP iSOAP = null;
             string returnString = string.Empty;
             XmlDocument doc = null;
-            BELMEVELInstanceLibrary.BELMEVELCompression sysprocompress = null;
+            BELMEVELInstanceLibrary.BELMEVELCompression belmevelCompression = null;
             try
             {
                 doc = new XmlDocument();
@@ -1197,11 +1197,11 @@ namespace ValvaRex
                 string outputFolderPath = xmlNodeOutFile.InnerText.Substring(0, xmlNodeOutFile.InnerText.LastIndexOf(@"\"));
                 string outputFileName = xmlNodeOutFile.InnerText;
 
-                sysprocompress = new BELMEVELInstanceLibrary.BELMEVELCompression();
-                sysprocompress.AddFile(xmlNodeRPTFileName.InnerText);
-                sysprocompress.AddFile(xmlNodeXSDFileName.InnerText);
-                sysprocompress.AddFile(xmlNodeXMLFileName.InnerText);
-                byte[] sysprocompressfiles = sysprocompress.Compress();
+                belmevelCompression = new BELMEVELInstanceLibrary.BELMEVELCompression();
+                belmevelCompression.AddFile(xmlNodeRPTFileName.InnerText);
+                belmevelCompression.AddFile(xmlNodeXSDFileName.InnerText);
+                belmevelCompression.AddFile(xmlNodeXMLFileName.InnerText);
+                byte[] compressedFiles = belmevelCompression.Compress();
 
                 xmlNodeXMLFileName.InnerText = xmlNodeXMLFileName.InnerText.Substring(xmlNodeXMLFileName.InnerText.LastIndexOf(@"\") + 1);
                 xmlNodeXSDFileName.InnerText = xmlNodeXSDFileName.InnerText.Substring(xmlNodeXSDFileName.InnerText.LastIndexOf(@"\") + 1);
@@ -1217,7 +1217,7 @@ namespace ValvaRex
 
                 iSOAP = InitializeChannel();
                 byte[] exportedReport = null;
-                string serviceOutcome = iSOAP.DocumentOnlinePreview(sysprocompressfiles, doc.OuterXml, out exportedReport);
+                string serviceOutcome = iSOAP.DocumentOnlinePreview(compressedFiles, doc.OuterXml, out exportedReport);
 
                 if (string.IsNullOrEmpty(serviceOutcome))
                 {
@@ -1227,8 +1227,8 @@ namespace ValvaRex
                     }
                     else
                     {
-                        sysprocompress = new BELMEVELInstanceLibrary.BELMEVELCompression();
-                        sysprocompress.Decompress(exportedReport, outputFolderPath);
+                        belmevelCompression = new BELMEVELInstanceLibrary.BELMEVELCompression();
+                        belmevelCompression.Decompress(exportedReport, outputFolderPath);
                     }
 
                     returnString = outputFileName;
@@ -1251,7 +1251,7 @@ namespace ValvaRex
                     if (ChannelFac != null) ChannelFac.Close();
 
                     doc = null;
-                    sysprocompress = null;
+                    belmevelCompression = null;
                 }
                 catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
@@ -1265,7 +1265,7 @@ namespace ValvaRex
             IServerSideSOAP iSOAP = null;
             string returnString = string.Empty;
             XmlDocument doc = null;
-            BELMEVELInstanceLibrary.BELMEVELCompression sysprocompress = null;
+            BELMEVELInstanceLibrary.BELMEVELCompression belmevelCompression = null;
             try
             {
                 doc = new XmlDocument();
@@ -1275,11 +1275,11 @@ namespace ValvaRex
                 XmlNode xmlNodeXSDFileName = doc.SelectSingleNode("//DocumentPrint/XsdFile");
                 XmlNode xmlNodeRPTFileName = doc.SelectSingleNode("//DocumentPrint/RPTFile");
 
-                sysprocompress = new BELMEVELInstanceLibrary.BELMEVELCompression();
-                sysprocompress.AddFile(xmlNodeRPTFileName.InnerText);
-                sysprocompress.AddFile(xmlNodeXSDFileName.InnerText);
-                sysprocompress.AddFile(xmlNodeXMLFileName.InnerText);
-                byte[] sysprocompressfiles = sysprocompress.Compress();
+                belmevelCompression = new BELMEVELInstanceLibrary.BELMEVELCompression();
+                belmevelCompression.AddFile(xmlNodeRPTFileName.InnerText);
+                belmevelCompression.AddFile(xmlNodeXSDFileName.InnerText);
+                belmevelCompression.AddFile(xmlNodeXMLFileName.InnerText);
+                byte[] compressedFiles = belmevelCompression.Compress();
 
 
 
@@ -1290,7 +1290,7 @@ namespace ValvaRex
 
                 iSOAP = InitializeChannel();
 
-                returnString = iSOAP.DocumentOnlinePrint(sysprocompressfiles, doc.OuterXml);
+                returnString = iSOAP.DocumentOnlinePrint(compressedFiles, doc.OuterXml);
 
             }
             catch (System.Exception ex)
@@ -1306,7 +1306,7 @@ namespace ValvaRex
                     if (ChannelFac != null) ChannelFac.Close();
 
                     doc = null;
-                    sysprocompress = null;
+                    belmevelCompression = null;
                 }
                 catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
@@ -1325,7 +1325,7 @@ namespace ValvaRex
             IServerSideSOAP iSOAP = null;
             string returnString = string.Empty;
             XmlDocument doc = null;
-            BELMEVELInstanceLibrary.BELMEVELCompression sysprocompress = null;
+            BELMEVELInstanceLibrary.BELMEVELCompression belmevelCompression = null;
             try
             {
                 doc = new XmlDocument();
@@ -1335,11 +1335,11 @@ namespace ValvaRex
                 XmlNode xmlNodeXSDFileName = doc.SelectSingleNode("//DocumentPrint/XsdFile");
                 XmlNode xmlNodeRPTFileName = doc.SelectSingleNode("//DocumentPrint/RPTFile");
 
-                sysprocompress = new BELMEVELInstanceLibrary.BELMEVELCompression();
-                sysprocompress.AddFile(xmlNodeRPTFileName.InnerText);
-                sysprocompress.AddFile(xmlNodeXSDFileName.InnerText);
-                sysprocompress.AddFile(xmlNodeXMLFileName.InnerText);
-                byte[] sysprocompressfiles = sysprocompress.Compress();
+                belmevelCompression = new BELMEVELInstanceLibrary.BELMEVELCompression();
+                belmevelCompression.AddFile(xmlNodeRPTFileName.InnerText);
+                belmevelCompression.AddFile(xmlNodeXSDFileName.InnerText);
+                belmevelCompression.AddFile(xmlNodeXMLFileName.InnerText);
+                byte[] compressedFiles = belmevelCompression.Compress();
 
 
 
@@ -1350,7 +1350,7 @@ namespace ValvaRex
 
                 iSOAP = InitializeChannel();
 
-                returnString = iSOAP.DocumentBatchPrint(sysprocompressfiles, doc.OuterXml);
+                returnString = iSOAP.DocumentBatchPrint(compressedFiles, doc.OuterXml);
 
             }
             catch (System.Exception ex)
@@ -1366,7 +1366,7 @@ namespace ValvaRex
                     if (ChannelFac != null) ChannelFac.Close();
 
                     doc = null;
-                    sysprocompress = null;
+                    belmevelCompression = null;
                 }
                 catch { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
@@ -1378,7 +1378,7 @@ namespace ValvaRex
             IServerSideSOAP iSOAP = null;
             string returnString = string.Empty;
             XmlDocument doc = null;
-            BELMEVELInstanceLibrary.BELMEVELCompression sysprocompress = null;
+            BELMEVELInstanceLibrary.BELMEVELCompression belmevelCompression = null;
             try
             {
                 doc = new XmlDocument();
@@ -1387,9 +1387,9 @@ namespace ValvaRex
                 XmlNode xmlNodeXSDFileName = doc.SelectSingleNode("//DocumentPrint/XsdFile");
                 XmlNode xmlNodeRPTFileName = doc.SelectSingleNode("//DocumentPrint/RPTFile");
 
-                sysprocompress = new BELMEVELInstanceLibrary.BELMEVELCompression();
-                sysprocompress.AddFile(xmlNodeRPTFileName.InnerText);
-                sysprocompress.AddFile(xmlNodeXSDFileName.InnerText);
+                belmevelCompression = new BELMEVELInstanceLibrary.BELMEVELCompression();
+                belmevelCompression.AddFile(xmlNodeRPTFileName.InnerText);
+                belmevelCompression.AddFile(xmlNodeXSDFileName.InnerText);
 
 
                 xmlNodeXSDFileName.InnerText = xmlNodeXSDFileName.InnerText.Substring(xmlNodeXSDFileName.InnerText.LastIndexOf(@"\") + 1);
@@ -1397,15 +1397,15 @@ namespace ValvaRex
 
                 XmlNodeList emailPDFAttachments = doc.SelectNodes("//DocumentPrint/OutLook/EmailItems/EmailItem/Attachments/Attachment/XmlFile");
 
-                foreach (XmlNode xmlNODE in emailPDFAttachments)
+                foreach (XmlNode xmlNodeAttachment in emailPDFAttachments)
                 {
-                    sysprocompress.AddFile(xmlNODE.InnerText);
-                    xmlNODE.InnerText = xmlNODE.InnerText.Substring(xmlNODE.InnerText.LastIndexOf(@"\") + 1);
+                    belmevelCompression.AddFile(xmlNodeAttachment.InnerText);
+                    xmlNodeAttachment.InnerText = xmlNodeAttachment.InnerText.Substring(xmlNodeAttachment.InnerText.LastIndexOf(@"\") + 1);
                 }
 
-                byte[] sysprocompressfiles = sysprocompress.Compress();
+                byte[] compressedFiles = belmevelCompression.Compress();
                 iSOAP = InitializeChannel();
-                returnString = iSOAP.DocumentBatchEmail(sysprocompressfiles, doc.OuterXml);
+                returnString = iSOAP.DocumentBatchEmail(compressedFiles, doc.OuterXml);
             }
             catch (System.Exception ex)
             {
@@ -1420,7 +1420,7 @@ namespace ValvaRex
                     if (ChannelFac != null) ChannelFac.Close();
 
                     doc = null;
-                    sysprocompress = null;
+                    belmevelCompression = null;
 
                 }
                 catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
@@ -1433,7 +1433,7 @@ namespace ValvaRex
             IServerSideSOAP iSOAP = null;
             string returnString = string.Empty;
             XmlDocument doc = null;
-            BELMEVELInstanceLibrary.BELMEVELCompression sysprocompress = null;
+            BELMEVELInstanceLibrary.BELMEVELCompression belmevelCompression = null;
             try
             {
                 doc = new XmlDocument();
@@ -1443,11 +1443,11 @@ namespace ValvaRex
                 XmlNode xmlNodeXSDFileName = doc.SelectSingleNode("//DocumentPrint/XsdFile");
                 XmlNode xmlNodeRPTFileName = doc.SelectSingleNode("//DocumentPrint/RPTFile");
 
-                sysprocompress = new BELMEVELInstanceLibrary.BELMEVELCompression();
-                sysprocompress.AddFile(xmlNodeRPTFileName.InnerText);
-                sysprocompress.AddFile(xmlNodeXSDFileName.InnerText);
-                sysprocompress.AddFile(xmlNodeXMLFileName.InnerText);
-                byte[] sysprocompressfiles = sysprocompress.Compress();
+                belmevelCompression = new BELMEVELInstanceLibrary.BELMEVELCompression();
+                belmevelCompression.AddFile(xmlNodeRPTFileName.InnerText);
+                belmevelCompression.AddFile(xmlNodeXSDFileName.InnerText);
+                belmevelCompression.AddFile(xmlNodeXMLFileName.InnerText);
+                byte[] compressedFiles = belmevelCompression.Compress();
 
 
 
@@ -1458,7 +1458,7 @@ namespace ValvaRex
 
                 iSOAP = InitializeChannel();
 
-                returnString = iSOAP.DocumentBatchFax(sysprocompressfiles, doc.OuterXml);
+                returnString = iSOAP.DocumentBatchFax(compressedFiles, doc.OuterXml);
 
             }
             catch (System.Exception ex)
@@ -1474,7 +1474,7 @@ namespace ValvaRex
                     if (ChannelFac != null) ChannelFac.Close();
 
                     doc = null;
-                    sysprocompress = null;
+                    belmevelCompression = null;
                 }
                 catch (System.Exception) { if (iSOAP != null) ((IClientChannel)iSOAP).Abort(); if (ChannelFac != null) ChannelFac.Abort(); }
             }
